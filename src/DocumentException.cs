@@ -25,7 +25,9 @@ namespace galnerix
 				get 
 				{ 
 					// The text is looked up from the native side on every read. PtrToStringAnsi
-					// returns null if the native call returns a null pointer.
+					// returns null if the native call returns a null pointer. Without a native
+					// code, the message given to the constructor is kept.
+					if (ErrorCode == 0) return base.Message;
 					return Marshal.PtrToStringAnsi(id3Document_GetDocumentErrorMessage(ErrorCode));
 				}
 			}

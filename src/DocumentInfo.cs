@@ -278,7 +278,7 @@ namespace galnerix
 				int result = 0 ;
 				// The out argument overwrites this starting value, and on a nonzero result the
 				// throw discards it.
-				DocumentCategory category = DocumentCategory.IDocumentCategory_Unknown ;
+				DocumentCategory category = DocumentCategory.Unknown ;
 				result = DocumentInfo.id3DocumentInfo_GetCategory (handle , out category) ;
 				
 				if (result != 0) throw new DocumentException(result) ;
@@ -389,7 +389,7 @@ namespace galnerix
 				int result = 0 ;
 				// Placeholder only: on success the returned format always comes from the native
 				// call.
-				DocumentFormat format = DocumentFormat.IDocumentFormat_ID1 ;
+				DocumentFormat format = DocumentFormat.Id1 ;
 				result = DocumentInfo.id3DocumentInfo_GetFormat (handle , out format) ;
 				
 				if (result != 0) throw new DocumentException(result) ;
@@ -439,7 +439,7 @@ namespace galnerix
 				int result = 0 ;
 				// Same rule as for the category, so the placeholder never reaches the caller on
 				// failure.
-				MrzType mrzType = MrzType.IMRZType_MRV ;
+				MrzType mrzType = MrzType.MrvA ;
 				result = DocumentInfo.id3DocumentInfo_GetMrzType (handle , out mrzType) ;
 				
 				if (result != 0) throw new DocumentException(result) ;

@@ -255,7 +255,7 @@ namespace galnerix
 				int result = 0 ;
 				// This start value is never returned after a failure, because a nonzero result
 				// throws first.
-				MrzType mrzType = MrzType.IMRZType_MRV ;
+				MrzType mrzType = MrzType.MrvA ;
 				result = MrzReadingResult.id3DocumentMrzReadingResult_GetMrzType (handle , out mrzType) ;
 				
 				if (result != 0) throw new DocumentException(result) ;

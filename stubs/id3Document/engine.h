@@ -1,0 +1,182 @@
+// Stand-in for the native document-recognition engine (id3Document), which cannot be had here.
+// This header holds what every part of the stand-in shares: status codes, the plain objects that
+// the wrapper's handles point to, and the helpers for the calling rules of the engine contract.
+#pragma once
+
+#include <cstdint>
+#include <cstring>
+#include <mutex>
+#include <string>
+#include <utility>
+#include <vector>
+
+#define API extern "C" __attribute__((visibility("default"))) int
+
+// Codes of the C# enums DocumentError, ImageError and LicenseError.
+enum Status : int {
+    Ok = 0,
+    InsufficientBuffer = -1,
+    DocInvalidHandle = -11001,
+    DocInvalidParameter = -11002,
+    DocInvalidModelPath = -11008,
+    DocInvalidTemplatePath = -11009,
+    DocUnloadedModel = -11020,
+    DocUnloadedTemplate = -11021,
+    DocUnknownAnnotation = -11022,
+    DocInvalidTemplateFormat = -11023,
+    DocInsufficientFrameNumber = -11030,
+    DocProcessingUnitUnavailable = -11041,
+    ImgInvalidHandle = -3001,
+    ImgInvalidParameter = -3002,
+    ImgSizeMismatch = -3003,
+    ImgPixelFormatMismatch = -3004,
+    ImgKeyAlreadyExists = -3005,
+    ImgKeyNotFound = -3006,
+    ImgInvalidPixelFormat = -3007,
+    LicInvalidParameter = -102,
+    LicLicenseNotFound = -103,
+    LicInvalidLicense = -104,
+    LicInvalidSerial = -111,
+    LicInvalidCredentials = -112,
+    LicDeviceNotCompatible = -118,
+};
+
+// PixelFormat values.
+enum Format : int {
+    FmtUndefined = 0, FmtGray8 = 10, FmtGray16 = 20, FmtGrayFloat = 25, FmtBgr = 30, FmtRgb = 31,
+    FmtBgra = 32, FmtRgba = 33, FmtNv12 = 40, FmtI420 = 41, FmtYuy2 = 42, FmtYv12 = 43,
+};
+
+struct Point { int x, y; };
+// Same layout as the C# Rectangle: BottomLeft, BottomRight, TopLeft, TopRight.
+struct Rect { Point bottomLeft, bottomRight, topLeft, topRight; };
+struct LibVersion { int major, minor, build; };
+struct Orientation { float pitch, roll, yaw; };
+
+struct Image {
+    int width = 0, height = 0, format = FmtUndefined;
+    std::vector<uint8_t> pixels;  // rows packed: stride = width * bytes per pixel
+};
+
+struct ImageBuffer { std::vector<uint8_t> data; };
+
+struct DocumentInfo {
+    std::string country, date, description, identifier, name;
+    int category = 0, format = 0, mrzType = 0, pageNumber = 0;
+};
+
+struct DetectedDocument {
+    std::vector<Point> bounds;
+    int confidence = 0;
+    DocumentInfo info;
+    Orientation orientation{};
+};
+
+struct TextField {
+    std::string name, value;
+    Rect bounds{};
+    float confidence = 0;
+};
+
+struct MrzReadingResult {
+    std::vector<Point> bounds;
+    float confidence = 0;
+    std::string mrz;
+    int mrzType = 0;
+};
+
+struct HologramAuthenticationResult {
+    std::string hologramName;
+    Rect bounds{};
+    float correlationScore = 0, variationScore = 0;
+};
+
+template <class T> struct List { std::vector<T> items; };
+using StringList = List<std::string>;
+using PointList = List<Point>;
+using TextFieldList = List<TextField>;
+using HologramAuthenticationResultList = List<HologramAuthenticationResult>;
+
+template <class T> struct Dict {
+    std::vector<std::pair<std::string, T>> items;  // insertion order
+    T* find(const std::string& key) {
+        for (auto& item : items)
+            if (item.first == key) return &item.second;
+        return nullptr;
+    }
+};
+using StringDict = Dict<std::string>;
+using DocumentInfoDictionary = Dict<DocumentInfo>;
+
+// Buffer protocol: a NULL buffer or one too small gets the needed size and -1.
+inline int putBytes(const void* source, int count, void* buffer, int* size, int invalidParameter) {
+    if (!size) return invalidParameter;
+    if (!buffer || *size < count) { *size = count; return InsufficientBuffer; }
+    if (count) std::memcpy(buffer, source, count);
+    *size = count;
+    return Ok;
+}
+
+inline int putString(const std::string& text, char* buffer, int* size, int invalidParameter = DocInvalidParameter) {
+    return putBytes(text.data(), (int)text.size(), buffer, size, invalidParameter);
+}
+
+// The four corners of a box, as a region's point list: top-left, top-right, bottom-right,
+// bottom-left.
+inline std::vector<Point> boxPoints(int left, int top, int right, int bottom) {
+    return {{left, top}, {right, top}, {right, bottom}, {left, bottom}};
+}
+
+inline Rect boxRect(int left, int top, int right, int bottom) {
+    return {{left, bottom}, {right, bottom}, {left, top}, {right, top}};
+}
+
+// Initialize, Dispose and CopyTo of an object type.
+#define OBJECT_EXPORTS(PREFIX, TYPE, INVALID_HANDLE)                                       \
+    API PREFIX##_Initialize(void** handle) {                                               \
+        if (!handle) return INVALID_HANDLE;                                                \
+        *handle = new TYPE();                                                              \
+        return Ok;                                                                         \
+    }                                                                                      \
+    API PREFIX##_Dispose(void** handle) {                                                  \
+        if (!handle) return INVALID_HANDLE;                                                \
+        delete static_cast<TYPE*>(*handle);                                                \
+        *handle = nullptr;                                                                 \
+        return Ok;                                                                         \
+    }                                                                                      \
+    API PREFIX##_CopyTo(void* source, void* destination) {                                 \
+        if (!source || !destination) return INVALID_HANDLE;                               \
+        *static_cast<TYPE*>(destination) = *static_cast<TYPE*>(source);                    \
+        return Ok;                                                                         \
+    }
+
+// --- Shared state of the engine (models and document templates) ---
+
+struct Zone { std::string name; float left, top, right, bottom; };
+
+struct DocumentTemplate {
+    DocumentInfo info;
+    std::vector<Zone> fields, holograms;
+    bool hasFace = false;
+    Zone face{};
+};
+
+std::mutex& engineMutex();
+bool isModelLoaded(int model, int processingUnit);
+// Copies the named template out of the registry; false when it is not loaded.
+bool findTemplate(const char* name, DocumentTemplate& found);
+
+// --- Image helpers shared by detection, reading and authentication ---
+
+int bytesPerPixel(int format);
+bool isStorableFormat(int format);
+// Converts an image into another storable format (same format: a copy).
+Image convertImage(const Image& source, int format);
+// Grey values 0..255 of every pixel, row by row.
+std::vector<float> greyPlane(const Image& image);
+// Bilinear sample of channel values (in the stored unit) at a position; outside is 0.
+void sampleBilinear(const Image& image, float x, float y, float* channels);
+void storeChannels(Image& image, int x, int y, const float* channels);
+int channelCount(int format);
+// The part of an image inside a box, clipped to the image.
+Image cropImage(const Image& image, int left, int top, int width, int height);
