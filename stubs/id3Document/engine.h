@@ -180,3 +180,11 @@ void storeChannels(Image& image, int x, int y, const float* channels);
 int channelCount(int format);
 // The part of an image inside a box, clipped to the image.
 Image cropImage(const Image& image, int left, int top, int width, int height);
+
+// --- MRZ layouts shared by the helper and the reader ---
+
+// Line count and line length of an MrzType; false for a type without a layout.
+bool mrzLayout(int type, int& lines, int& length);
+// Reads 'O' as '0' in the fields that the type's layout keeps for digits, '0' as 'O' in those
+// kept for letters (the lines written one after another).
+std::string correctMrzCharacters(const std::string& joined, int type);
