@@ -25,6 +25,7 @@ enum Status : int {
     DocUnknownAnnotation = -11022,
     DocInvalidTemplateFormat = -11023,
     DocInsufficientFrameNumber = -11030,
+    DocBackendError = -11039,
     DocProcessingUnitUnavailable = -11041,
     ImgInvalidHandle = -3001,
     ImgInvalidParameter = -3002,
