@@ -3,6 +3,8 @@
 // the wrapper's handles point to, and the helpers for the calling rules of the engine contract.
 #pragma once
 
+#include <algorithm>
+#include <cmath>
 #include <cstdint>
 #include <cstring>
 #include <mutex>
@@ -161,6 +163,13 @@ struct DocumentTemplate {
     bool hasFace = false;
     Zone face{};
 };
+
+// A template zone in the pixels of an image: left, top, right, bottom (inclusive).
+inline void zonePixels(const Zone& zone, int width, int height, int box[4]) {
+    box[0] = (int)std::lround(zone.left * width), box[1] = (int)std::lround(zone.top * height);
+    box[2] = std::max(box[0], (int)std::lround(zone.right * width) - 1);
+    box[3] = std::max(box[1], (int)std::lround(zone.bottom * height) - 1);
+}
 
 std::mutex& engineMutex();
 bool isModelLoaded(int model, int processingUnit);

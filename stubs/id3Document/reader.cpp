@@ -207,16 +207,9 @@ API id3DocumentReader_Dispose(void** handle) {
 
 READER_SETTING(id3DocumentReader, DOCUMENT_READER, ThreadCount, threadCount)
 
-// A template zone in the pixels of an image: left, top, right, bottom (inclusive).
-static void zonePixels(const Zone& zone, const Image& image, int box[4]) {
-    box[0] = (int)std::lround(zone.left * image.width), box[1] = (int)std::lround(zone.top * image.height);
-    box[2] = std::max(box[0], (int)std::lround(zone.right * image.width) - 1);
-    box[3] = std::max(box[1], (int)std::lround(zone.bottom * image.height) - 1);
-}
-
 static int readField(const Image& image, const Zone& zone, TextField& field) {
     int box[4];
-    zonePixels(zone, image, box);
+    zonePixels(zone, image.width, image.height, box);
     std::vector<OcrLine> lines;
     float confidence;
     if (!recognise(cropImage(image, box[0], box[1], box[2] - box[0] + 1, box[3] - box[1] + 1), nullptr, 0,
@@ -272,7 +265,7 @@ API id3DocumentReader_ExtractFace(void* handle, void* image, const char* documen
     if (!document.hasFace) return DocUnknownAnnotation;
     const Image& source = *static_cast<Image*>(image);
     int box[4];
-    zonePixels(document.face, source, box);
+    zonePixels(document.face, source.width, source.height, box);
     *static_cast<Image*>(croppedFace) = cropImage(source, box[0], box[1], box[2] - box[0] + 1, box[3] - box[1] + 1);
     return Ok;
 }
