@@ -14,23 +14,9 @@ struct Authenticator {
 
 #define AUTHENTICATOR(handle) (*static_cast<Authenticator*>(handle))
 
-API id3DocumentAuthenticator_Initialize(void** handle) {
-    if (!handle) return DocInvalidHandle;
-    *handle = new Authenticator();
-    return Ok;
-}
+LIFETIME_EXPORTS(id3DocumentAuthenticator, Authenticator, DocInvalidHandle)
 
-API id3DocumentAuthenticator_Dispose(void** handle) {
-    if (!handle) return DocInvalidHandle;
-    delete static_cast<Authenticator*>(*handle);
-    *handle = nullptr;
-    return Ok;
-}
-
-API id3DocumentAuthenticator_GetDocumentName(void* handle, char* name, int* nameSize) {
-    if (!handle) return DocInvalidHandle;
-    return putString(AUTHENTICATOR(handle).documentName, name, nameSize);
-}
+STRING_GETTER(id3DocumentAuthenticator, Authenticator, DocumentName, documentName)
 
 API id3DocumentAuthenticator_SetDocumentName(void* handle, const char* name) {
     if (!handle) return DocInvalidHandle;
@@ -40,12 +26,7 @@ API id3DocumentAuthenticator_SetDocumentName(void* handle, const char* name) {
     return Ok;
 }
 
-API id3DocumentAuthenticator_GetTemporalWindowSize(void* handle, int* size) {
-    if (!handle) return DocInvalidHandle;
-    if (!size) return DocInvalidParameter;
-    *size = AUTHENTICATOR(handle).temporalWindowSize;
-    return Ok;
-}
+VALUE_GETTER(id3DocumentAuthenticator, Authenticator, TemporalWindowSize, int, temporalWindowSize)
 
 API id3DocumentAuthenticator_SetTemporalWindowSize(void* handle, int size) {
     if (!handle) return DocInvalidHandle;

@@ -79,8 +79,7 @@ API id3DocumentLibrary_GetVersionEx(LibVersion* result) {
 
 // --- Lists: items are stored as copies and handed out as copies ---
 
-static int checkIndex(void* list, size_t count, int index) {
-    if (!list) return DocInvalidHandle;
+static int checkIndex(size_t count, int index) {
     if (index < 0 || (size_t)index >= count) return DocInvalidParameter;
     return Ok;
 }
@@ -102,7 +101,7 @@ static int checkIndex(void* list, size_t count, int index) {
     API PREFIX##_RemoveAt(void* list, int index) {                                         \
         if (!list) return DocInvalidHandle;                                                \
         auto& items = static_cast<TYPE*>(list)->items;                                     \
-        if (int status = checkIndex(list, items.size(), index)) return status;             \
+        if (int status = checkIndex(items.size(), index)) return status;             \
         items.erase(items.begin() + index);                                                \
         return Ok;                                                                         \
     }                                                                                      \
@@ -125,7 +124,7 @@ static int checkIndex(void* list, size_t count, int index) {
     API PREFIX##_Get(void* list, int index, void* item) {                                  \
         if (!list) return DocInvalidHandle;                                                \
         auto& items = static_cast<TYPE*>(list)->items;                                     \
-        if (int status = checkIndex(list, items.size(), index)) return status;             \
+        if (int status = checkIndex(items.size(), index)) return status;             \
         if (!item) return DocInvalidParameter;                                             \
         *static_cast<ITEM*>(item) = items[index];                                          \
         return Ok;                                                                         \
@@ -133,7 +132,7 @@ static int checkIndex(void* list, size_t count, int index) {
     API PREFIX##_Set(void* list, int index, void* item) {                                  \
         if (!list) return DocInvalidHandle;                                                \
         auto& items = static_cast<TYPE*>(list)->items;                                     \
-        if (int status = checkIndex(list, items.size(), index)) return status;             \
+        if (int status = checkIndex(items.size(), index)) return status;             \
         if (!item) return DocInvalidParameter;                                             \
         items[index] = *static_cast<ITEM*>(item);                                          \
         return Ok;                                                                         \
@@ -155,14 +154,14 @@ API id3DocumentStringList_Add(void* list, const char* item) {
 API id3DocumentStringList_Get(void* list, int index, char* item, int* itemSize) {
     if (!list) return DocInvalidHandle;
     auto& items = static_cast<StringList*>(list)->items;
-    if (int status = checkIndex(list, items.size(), index)) return status;
+    if (int status = checkIndex(items.size(), index)) return status;
     return putString(items[index], item, itemSize);
 }
 
 API id3DocumentStringList_Set(void* list, int index, const char* item) {
     if (!list) return DocInvalidHandle;
     auto& items = static_cast<StringList*>(list)->items;
-    if (int status = checkIndex(list, items.size(), index)) return status;
+    if (int status = checkIndex(items.size(), index)) return status;
     if (!item) return DocInvalidParameter;
     items[index] = item;
     return Ok;
@@ -180,7 +179,7 @@ API id3DocumentPointList_Add(void* list, const Point* item) {
 API id3DocumentPointList_Get(void* list, int index, Point* item) {
     if (!list) return DocInvalidHandle;
     auto& items = static_cast<PointList*>(list)->items;
-    if (int status = checkIndex(list, items.size(), index)) return status;
+    if (int status = checkIndex(items.size(), index)) return status;
     if (!item) return DocInvalidParameter;
     *item = items[index];
     return Ok;
@@ -189,7 +188,7 @@ API id3DocumentPointList_Get(void* list, int index, Point* item) {
 API id3DocumentPointList_Set(void* list, int index, const Point* item) {
     if (!list) return DocInvalidHandle;
     auto& items = static_cast<PointList*>(list)->items;
-    if (int status = checkIndex(list, items.size(), index)) return status;
+    if (int status = checkIndex(items.size(), index)) return status;
     if (!item) return DocInvalidParameter;
     items[index] = *item;
     return Ok;
@@ -294,22 +293,6 @@ API id3DocumentInfoDictionary_Set(void* dict, const char* key, void* item) {
 
 // --- Result objects ---
 
-// A getter that copies one field of an object out by value.
-#define VALUE_GETTER(NAME, TYPE, OUT_TYPE, FIELD)                                          \
-    API NAME(void* object, OUT_TYPE* result) {                                             \
-        if (!object) return DocInvalidHandle;                                              \
-        if (!result) return DocInvalidParameter;                                           \
-        *result = static_cast<TYPE*>(object)->FIELD;                                       \
-        return Ok;                                                                         \
-    }
-
-// A getter that hands out one string field of an object through the buffer protocol.
-#define STRING_GETTER(NAME, TYPE, FIELD)                                                   \
-    API NAME(void* object, char* buffer, int* size) {                                      \
-        if (!object) return DocInvalidHandle;                                              \
-        return putString(static_cast<TYPE*>(object)->FIELD, buffer, size);                 \
-    }
-
 static int putPoints(const std::vector<Point>& points, void* list) {
     if (!list) return DocInvalidParameter;
     static_cast<PointList*>(list)->items = points;
@@ -317,19 +300,19 @@ static int putPoints(const std::vector<Point>& points, void* list) {
 }
 
 OBJECT_EXPORTS(id3DocumentInfo, DocumentInfo, DocInvalidHandle)
-VALUE_GETTER(id3DocumentInfo_GetCategory, DocumentInfo, int, category)
-STRING_GETTER(id3DocumentInfo_GetCountry, DocumentInfo, country)
-STRING_GETTER(id3DocumentInfo_GetDate, DocumentInfo, date)
-STRING_GETTER(id3DocumentInfo_GetDescription, DocumentInfo, description)
-VALUE_GETTER(id3DocumentInfo_GetFormat, DocumentInfo, int, format)
-STRING_GETTER(id3DocumentInfo_GetIdentifier, DocumentInfo, identifier)
-VALUE_GETTER(id3DocumentInfo_GetMrzType, DocumentInfo, int, mrzType)
-STRING_GETTER(id3DocumentInfo_GetName, DocumentInfo, name)
-VALUE_GETTER(id3DocumentInfo_GetPageNumber, DocumentInfo, int, pageNumber)
+VALUE_GETTER(id3DocumentInfo, DocumentInfo, Category, int, category)
+STRING_GETTER(id3DocumentInfo, DocumentInfo, Country, country)
+STRING_GETTER(id3DocumentInfo, DocumentInfo, Date, date)
+STRING_GETTER(id3DocumentInfo, DocumentInfo, Description, description)
+VALUE_GETTER(id3DocumentInfo, DocumentInfo, Format, int, format)
+STRING_GETTER(id3DocumentInfo, DocumentInfo, Identifier, identifier)
+VALUE_GETTER(id3DocumentInfo, DocumentInfo, MrzType, int, mrzType)
+STRING_GETTER(id3DocumentInfo, DocumentInfo, Name, name)
+VALUE_GETTER(id3DocumentInfo, DocumentInfo, PageNumber, int, pageNumber)
 
 OBJECT_EXPORTS(id3DetectedDocument, DetectedDocument, DocInvalidHandle)
-VALUE_GETTER(id3DetectedDocument_GetConfidence, DetectedDocument, int, confidence)
-VALUE_GETTER(id3DetectedDocument_GetOrientation, DetectedDocument, Orientation, orientation)
+VALUE_GETTER(id3DetectedDocument, DetectedDocument, Confidence, int, confidence)
+VALUE_GETTER(id3DetectedDocument, DetectedDocument, Orientation, Orientation, orientation)
 
 API id3DetectedDocument_GetBounds(void* document, void* bounds) {
     if (!document) return DocInvalidHandle;
@@ -351,15 +334,15 @@ API id3DetectedDocument_GetInfo(void* document, void* info) {
 }
 
 OBJECT_EXPORTS(id3DocumentTextField, TextField, DocInvalidHandle)
-VALUE_GETTER(id3DocumentTextField_GetBounds, TextField, Rect, bounds)
-VALUE_GETTER(id3DocumentTextField_GetConfidence, TextField, float, confidence)
-STRING_GETTER(id3DocumentTextField_GetName, TextField, name)
-STRING_GETTER(id3DocumentTextField_GetValue, TextField, value)
+VALUE_GETTER(id3DocumentTextField, TextField, Bounds, Rect, bounds)
+VALUE_GETTER(id3DocumentTextField, TextField, Confidence, float, confidence)
+STRING_GETTER(id3DocumentTextField, TextField, Name, name)
+STRING_GETTER(id3DocumentTextField, TextField, Value, value)
 
 OBJECT_EXPORTS(id3DocumentMrzReadingResult, MrzReadingResult, DocInvalidHandle)
-VALUE_GETTER(id3DocumentMrzReadingResult_GetConfidence, MrzReadingResult, float, confidence)
-STRING_GETTER(id3DocumentMrzReadingResult_GetMrz, MrzReadingResult, mrz)
-VALUE_GETTER(id3DocumentMrzReadingResult_GetMrzType, MrzReadingResult, int, mrzType)
+VALUE_GETTER(id3DocumentMrzReadingResult, MrzReadingResult, Confidence, float, confidence)
+STRING_GETTER(id3DocumentMrzReadingResult, MrzReadingResult, Mrz, mrz)
+VALUE_GETTER(id3DocumentMrzReadingResult, MrzReadingResult, MrzType, int, mrzType)
 
 API id3DocumentMrzReadingResult_GetBounds(void* result, void* bounds) {
     if (!result) return DocInvalidHandle;
@@ -367,12 +350,10 @@ API id3DocumentMrzReadingResult_GetBounds(void* result, void* bounds) {
 }
 
 OBJECT_EXPORTS(id3DocumentHologramAuthenticationResult, HologramAuthenticationResult, DocInvalidHandle)
-VALUE_GETTER(id3DocumentHologramAuthenticationResult_GetBounds, HologramAuthenticationResult, Rect, bounds)
-VALUE_GETTER(id3DocumentHologramAuthenticationResult_GetCorrelationScore, HologramAuthenticationResult, float,
-             correlationScore)
-STRING_GETTER(id3DocumentHologramAuthenticationResult_GetHologramName, HologramAuthenticationResult, hologramName)
-VALUE_GETTER(id3DocumentHologramAuthenticationResult_GetVariationScore, HologramAuthenticationResult, float,
-             variationScore)
+VALUE_GETTER(id3DocumentHologramAuthenticationResult, HologramAuthenticationResult, Bounds, Rect, bounds)
+VALUE_GETTER(id3DocumentHologramAuthenticationResult, HologramAuthenticationResult, CorrelationScore, float, correlationScore)
+STRING_GETTER(id3DocumentHologramAuthenticationResult, HologramAuthenticationResult, HologramName, hologramName)
+VALUE_GETTER(id3DocumentHologramAuthenticationResult, HologramAuthenticationResult, VariationScore, float, variationScore)
 
 // --- Image buffer: bytes that an image was encoded or converted into ---
 

@@ -20,37 +20,13 @@ static const float foregroundMargin = 40;
 
 #define DETECTOR(handle) (*static_cast<Detector*>(handle))
 
-API id3DocumentDetector_Initialize(void** handle) {
-    if (!handle) return DocInvalidHandle;
-    *handle = new Detector();
-    return Ok;
-}
+LIFETIME_EXPORTS(id3DocumentDetector, Detector, DocInvalidHandle)
 
-API id3DocumentDetector_Dispose(void** handle) {
-    if (!handle) return DocInvalidHandle;
-    delete static_cast<Detector*>(*handle);
-    *handle = nullptr;
-    return Ok;
-}
-
-#define DETECTOR_SETTING(NAME, TYPE, FIELD)                          \
-    API id3DocumentDetector_Get##NAME(void* handle, TYPE* value) {   \
-        if (!handle) return DocInvalidHandle;                        \
-        if (!value) return DocInvalidParameter;                      \
-        *value = DETECTOR(handle).FIELD;                             \
-        return Ok;                                                   \
-    }                                                                \
-    API id3DocumentDetector_Set##NAME(void* handle, TYPE value) {    \
-        if (!handle) return DocInvalidHandle;                        \
-        DETECTOR(handle).FIELD = value;                              \
-        return Ok;                                                   \
-    }
-
-DETECTOR_SETTING(ConfidenceThreshold, int, confidenceThreshold)
-DETECTOR_SETTING(DocumentWidthRatio, float, documentWidthRatio)
-DETECTOR_SETTING(Model, int, model)
-DETECTOR_SETTING(ProcessingUnit, int, processingUnit)
-DETECTOR_SETTING(ThreadCount, int, threadCount)
+SETTING_EXPORTS(id3DocumentDetector, Detector, ConfidenceThreshold, int, confidenceThreshold)
+SETTING_EXPORTS(id3DocumentDetector, Detector, DocumentWidthRatio, float, documentWidthRatio)
+SETTING_EXPORTS(id3DocumentDetector, Detector, Model, int, model)
+SETTING_EXPORTS(id3DocumentDetector, Detector, ProcessingUnit, int, processingUnit)
+SETTING_EXPORTS(id3DocumentDetector, Detector, ThreadCount, int, threadCount)
 
 static double cross(Point a, Point b, Point p) {
     return (double)(b.x - a.x) * (p.y - a.y) - (double)(b.y - a.y) * (p.x - a.x);

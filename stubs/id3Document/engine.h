@@ -134,8 +134,8 @@ inline Rect boxRect(int left, int top, int right, int bottom) {
     return {{left, bottom}, {right, bottom}, {left, top}, {right, top}};
 }
 
-// Initialize, Dispose and CopyTo of an object type.
-#define OBJECT_EXPORTS(PREFIX, TYPE, INVALID_HANDLE)                                       \
+// Initialize and Dispose of an object type.
+#define LIFETIME_EXPORTS(PREFIX, TYPE, INVALID_HANDLE)                                     \
     API PREFIX##_Initialize(void** handle) {                                               \
         if (!handle) return INVALID_HANDLE;                                                \
         *handle = new TYPE();                                                              \
@@ -146,10 +146,39 @@ inline Rect boxRect(int left, int top, int right, int bottom) {
         delete static_cast<TYPE*>(*handle);                                                \
         *handle = nullptr;                                                                 \
         return Ok;                                                                         \
-    }                                                                                      \
+    }
+
+// Initialize, Dispose and CopyTo of an object type.
+#define OBJECT_EXPORTS(PREFIX, TYPE, INVALID_HANDLE)                                       \
+    LIFETIME_EXPORTS(PREFIX, TYPE, INVALID_HANDLE)                                         \
     API PREFIX##_CopyTo(void* source, void* destination) {                                 \
         if (!source || !destination) return INVALID_HANDLE;                               \
         *static_cast<TYPE*>(destination) = *static_cast<TYPE*>(source);                    \
+        return Ok;                                                                         \
+    }
+
+// A getter that copies one field of an object out by value.
+#define VALUE_GETTER(PREFIX, TYPE, NAME, VALUE_TYPE, FIELD)                              \
+    API PREFIX##_Get##NAME(void* handle, VALUE_TYPE* value) {                              \
+        if (!handle) return DocInvalidHandle;                                              \
+        if (!value) return DocInvalidParameter;                                            \
+        *value = static_cast<TYPE*>(handle)->FIELD;                                        \
+        return Ok;                                                                         \
+    }
+
+// A getter that hands out one string field of an object through the buffer protocol.
+#define STRING_GETTER(PREFIX, TYPE, NAME, FIELD)                                           \
+    API PREFIX##_Get##NAME(void* handle, char* buffer, int* size) {                        \
+        if (!handle) return DocInvalidHandle;                                              \
+        return putString(static_cast<TYPE*>(handle)->FIELD, buffer, size);                 \
+    }
+
+// The getter, and the setter that takes any value, of a setting of a detector or reader.
+#define SETTING_EXPORTS(PREFIX, TYPE, NAME, VALUE_TYPE, FIELD)                             \
+    VALUE_GETTER(PREFIX, TYPE, NAME, VALUE_TYPE, FIELD)                                  \
+    API PREFIX##_Set##NAME(void* handle, VALUE_TYPE value) {                               \
+        if (!handle) return DocInvalidHandle;                                              \
+        static_cast<TYPE*>(handle)->FIELD = value;                                         \
         return Ok;                                                                         \
     }
 

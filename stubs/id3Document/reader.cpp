@@ -64,39 +64,12 @@ struct MrzReader {
 
 #define MRZ_READER(handle) (*static_cast<MrzReader*>(handle))
 
-API id3DocumentMrzReader_Initialize(void** handle) {
-    if (!handle) return DocInvalidHandle;
-    *handle = new MrzReader();
-    return Ok;
-}
+LIFETIME_EXPORTS(id3DocumentMrzReader, MrzReader, DocInvalidHandle)
 
-API id3DocumentMrzReader_Dispose(void** handle) {
-    if (!handle) return DocInvalidHandle;
-    delete static_cast<MrzReader*>(*handle);
-    *handle = nullptr;
-    return Ok;
-}
-
-#define READER_GETTER(PREFIX, READER, NAME, FIELD)              \
-    API PREFIX##_Get##NAME(void* handle, int* value) {          \
-        if (!handle) return DocInvalidHandle;                   \
-        if (!value) return DocInvalidParameter;                 \
-        *value = READER(handle).FIELD;                          \
-        return Ok;                                              \
-    }
-
-#define READER_SETTING(PREFIX, READER, NAME, FIELD)             \
-    READER_GETTER(PREFIX, READER, NAME, FIELD)                  \
-    API PREFIX##_Set##NAME(void* handle, int value) {           \
-        if (!handle) return DocInvalidHandle;                   \
-        READER(handle).FIELD = value;                           \
-        return Ok;                                              \
-    }
-
-READER_SETTING(id3DocumentMrzReader, MRZ_READER, Model, model)
-READER_SETTING(id3DocumentMrzReader, MRZ_READER, ProcessingUnit, processingUnit)
-READER_SETTING(id3DocumentMrzReader, MRZ_READER, ThreadCount, threadCount)
-READER_GETTER(id3DocumentMrzReader, MRZ_READER, BinarizationMethod, binarizationMethod)
+SETTING_EXPORTS(id3DocumentMrzReader, MrzReader, Model, int, model)
+SETTING_EXPORTS(id3DocumentMrzReader, MrzReader, ProcessingUnit, int, processingUnit)
+SETTING_EXPORTS(id3DocumentMrzReader, MrzReader, ThreadCount, int, threadCount)
+VALUE_GETTER(id3DocumentMrzReader, MrzReader, BinarizationMethod, int, binarizationMethod)
 
 // 0: Otsu, 1: Leptonica's Otsu, 2: Sauvola (tesseract's thresholding_method).
 API id3DocumentMrzReader_SetBinarizationMethod(void* handle, int value) {
@@ -190,22 +163,9 @@ struct DocumentReader {
     int threadCount = 1;
 };
 
-#define DOCUMENT_READER(handle) (*static_cast<DocumentReader*>(handle))
+LIFETIME_EXPORTS(id3DocumentReader, DocumentReader, DocInvalidHandle)
 
-API id3DocumentReader_Initialize(void** handle) {
-    if (!handle) return DocInvalidHandle;
-    *handle = new DocumentReader();
-    return Ok;
-}
-
-API id3DocumentReader_Dispose(void** handle) {
-    if (!handle) return DocInvalidHandle;
-    delete static_cast<DocumentReader*>(*handle);
-    *handle = nullptr;
-    return Ok;
-}
-
-READER_SETTING(id3DocumentReader, DOCUMENT_READER, ThreadCount, threadCount)
+SETTING_EXPORTS(id3DocumentReader, DocumentReader, ThreadCount, int, threadCount)
 
 static int readField(const Image& image, const Zone& zone, TextField& field) {
     int box[4];
