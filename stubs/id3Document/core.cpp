@@ -84,8 +84,8 @@ static int checkIndex(size_t count, int index) {
     return Ok;
 }
 
-// Members that all lists share, whatever their items are.
-#define LIST_EXPORTS(PREFIX, TYPE)                                                         \
+// Members that all lists and dictionaries share, whatever their items are.
+#define COLLECTION_EXPORTS(PREFIX, TYPE)                                                   \
     OBJECT_EXPORTS(PREFIX, TYPE, DocInvalidHandle)                                         \
     API PREFIX##_Clear(void* list) {                                                       \
         if (!list) return DocInvalidHandle;                                                \
@@ -97,11 +97,15 @@ static int checkIndex(size_t count, int index) {
         if (!count) return DocInvalidParameter;                                            \
         *count = (int)static_cast<TYPE*>(list)->items.size();                              \
         return Ok;                                                                         \
-    }                                                                                      \
+    }
+
+// Members that all lists share, whatever their items are.
+#define LIST_EXPORTS(PREFIX, TYPE)                                                         \
+    COLLECTION_EXPORTS(PREFIX, TYPE)                                                       \
     API PREFIX##_RemoveAt(void* list, int index) {                                         \
         if (!list) return DocInvalidHandle;                                                \
         auto& items = static_cast<TYPE*>(list)->items;                                     \
-        if (int status = checkIndex(items.size(), index)) return status;             \
+        if (int status = checkIndex(items.size(), index)) return status;                   \
         items.erase(items.begin() + index);                                                \
         return Ok;                                                                         \
     }                                                                                      \
@@ -124,7 +128,7 @@ static int checkIndex(size_t count, int index) {
     API PREFIX##_Get(void* list, int index, void* item) {                                  \
         if (!list) return DocInvalidHandle;                                                \
         auto& items = static_cast<TYPE*>(list)->items;                                     \
-        if (int status = checkIndex(items.size(), index)) return status;             \
+        if (int status = checkIndex(items.size(), index)) return status;                   \
         if (!item) return DocInvalidParameter;                                             \
         *static_cast<ITEM*>(item) = items[index];                                          \
         return Ok;                                                                         \
@@ -132,7 +136,7 @@ static int checkIndex(size_t count, int index) {
     API PREFIX##_Set(void* list, int index, void* item) {                                  \
         if (!list) return DocInvalidHandle;                                                \
         auto& items = static_cast<TYPE*>(list)->items;                                     \
-        if (int status = checkIndex(items.size(), index)) return status;             \
+        if (int status = checkIndex(items.size(), index)) return status;                   \
         if (!item) return DocInvalidParameter;                                             \
         items[index] = *static_cast<ITEM*>(item);                                          \
         return Ok;                                                                         \
@@ -198,18 +202,7 @@ API id3DocumentPointList_Set(void* list, int index, const Point* item) {
 
 // Members that both dictionaries share, whatever their values are.
 #define DICT_EXPORTS(PREFIX, TYPE)                                                         \
-    OBJECT_EXPORTS(PREFIX, TYPE, DocInvalidHandle)                                         \
-    API PREFIX##_Clear(void* dict) {                                                       \
-        if (!dict) return DocInvalidHandle;                                                \
-        static_cast<TYPE*>(dict)->items.clear();                                           \
-        return Ok;                                                                         \
-    }                                                                                      \
-    API PREFIX##_GetCount(void* dict, int* count) {                                        \
-        if (!dict) return DocInvalidHandle;                                                \
-        if (!count) return DocInvalidParameter;                                            \
-        *count = (int)static_cast<TYPE*>(dict)->items.size();                              \
-        return Ok;                                                                         \
-    }                                                                                      \
+    COLLECTION_EXPORTS(PREFIX, TYPE)                                                       \
     API PREFIX##_GetKeys(void* dict, void* keys) {                                         \
         if (!dict || !keys) return DocInvalidHandle;                                       \
         auto& names = static_cast<StringList*>(keys)->items;                               \
