@@ -7,7 +7,6 @@
 #include <cmath>
 #include <cstdint>
 #include <cstring>
-#include <mutex>
 #include <string>
 #include <utility>
 #include <vector>
@@ -200,7 +199,6 @@ inline void zonePixels(const Zone& zone, int width, int height, int box[4]) {
     box[3] = std::max(box[1], (int)std::lround(zone.bottom * height) - 1);
 }
 
-std::mutex& engineMutex();
 bool isModelLoaded(int model, int processingUnit);
 // Copies the named template out of the registry; false when it is not loaded.
 bool findTemplate(const char* name, DocumentTemplate& found);
@@ -208,7 +206,6 @@ bool findTemplate(const char* name, DocumentTemplate& found);
 // --- Image helpers shared by detection, reading and authentication ---
 
 int bytesPerPixel(int format);
-bool isStorableFormat(int format);
 // Converts an image into another storable format (same format: a copy).
 Image convertImage(const Image& source, int format);
 // Grey values 0..255 of every pixel, row by row.
@@ -216,14 +213,11 @@ std::vector<float> greyPlane(const Image& image);
 // Bilinear sample of channel values (in the stored unit) at a position; outside is 0.
 void sampleBilinear(const Image& image, float x, float y, float* channels);
 void storeChannels(Image& image, int x, int y, const float* channels);
-int channelCount(int format);
-// The part of an image inside a box, clipped to the image.
+// A box of an image; what falls outside the image is black.
 Image cropImage(const Image& image, int left, int top, int width, int height);
 
-// --- MRZ layouts shared by the helper and the reader ---
+// --- MRZ layouts, shared by the helper and the reader ---
 
-// Line count and line length of an MrzType; false for a type without a layout.
-bool mrzLayout(int type, int& lines, int& length);
 // Reads 'O' as '0' in the fields that the type's layout keeps for digits, '0' as 'O' in those
 // kept for letters (the lines written one after another).
 std::string correctMrzCharacters(const std::string& joined, int type);

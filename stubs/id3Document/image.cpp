@@ -22,9 +22,9 @@ int bytesPerPixel(int format) {
     }
 }
 
-bool isStorableFormat(int format) { return bytesPerPixel(format) != 0; }
+static bool isStorableFormat(int format) { return bytesPerPixel(format) != 0; }
 
-int channelCount(int format) {
+static int channelCount(int format) {
     switch (format) {
     case FmtBgr: case FmtRgb: return 3;
     case FmtBgra: case FmtRgba: return 4;

@@ -20,6 +20,7 @@
 #include <fstream>
 #include <iterator>
 #include <map>
+#include <mutex>
 #include <sstream>
 
 enum DocumentModel { DocumentDetector2A = 1001, DocumentDetector2B = 1002, MrzReader2A = 1102, OcrLatin2A = 1202 };
@@ -28,7 +29,7 @@ enum ProcessingUnit { Cpu = 0 };
 static std::map<std::pair<int, int>, std::vector<char>> models;
 static std::map<std::string, DocumentTemplate> templates;
 
-std::mutex& engineMutex() {
+static std::mutex& engineMutex() {
     static std::mutex mutex;
     return mutex;
 }

@@ -123,13 +123,6 @@ std::string clean(const std::string& value) {
 
 }  // namespace
 
-bool mrzLayout(int type, int& lines, int& length) {
-    const Layout* layout = layoutOf(type);
-    if (!layout) return false;
-    lines = layout->lines, length = layout->length;
-    return true;
-}
-
 std::string correctMrzCharacters(const std::string& joined, int type) {
     std::string text = joined;
     const Layout* layout = layoutOf(type);
