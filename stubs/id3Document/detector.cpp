@@ -41,12 +41,9 @@ static int detect(const Detector& detector, const Image& image, const Rect& zone
     found.confidence = 0;
     found.orientation = {};
 
-    const Point corners[4] = {zone.bottomLeft, zone.bottomRight, zone.topLeft, zone.topRight};
-    int left = corners[0].x, right = left, top = corners[0].y, bottom = top;
-    for (const Point& p : corners) {
-        left = std::min(left, p.x), right = std::max(right, p.x);
-        top = std::min(top, p.y), bottom = std::max(bottom, p.y);
-    }
+    int box[4];
+    boundingBox(zone, box);
+    int left = box[0], top = box[1], right = box[2], bottom = box[3];
     if (left == 0 && right == 0 && top == 0 && bottom == 0)
         right = image.width - 1, bottom = image.height - 1;
     left = std::max(left, 0), top = std::max(top, 0);

@@ -7,6 +7,8 @@
 #include <cmath>
 #include <cstdint>
 #include <cstring>
+#include <fstream>
+#include <iterator>
 #include <string>
 #include <utility>
 #include <vector>
@@ -131,6 +133,31 @@ inline std::vector<Point> boxPoints(int left, int top, int right, int bottom) {
 
 inline Rect boxRect(int left, int top, int right, int bottom) {
     return {{left, bottom}, {right, bottom}, {left, top}, {right, top}};
+}
+
+// The axis-aligned box around a rectangle's four corners: left, top, right, bottom (inclusive).
+inline void boundingBox(const Rect& rect, int box[4]) {
+    const Point corners[4] = {rect.bottomLeft, rect.bottomRight, rect.topLeft, rect.topRight};
+    box[0] = box[2] = corners[0].x, box[1] = box[3] = corners[0].y;
+    for (const Point& p : corners) {
+        box[0] = std::min(box[0], p.x), box[2] = std::max(box[2], p.x);
+        box[1] = std::min(box[1], p.y), box[3] = std::max(box[3], p.y);
+    }
+}
+
+// The text without the spaces, tabs and carriage returns at its ends.
+inline std::string trim(const std::string& text) {
+    const size_t start = text.find_first_not_of(" \t\r");
+    if (start == std::string::npos) return "";
+    return text.substr(start, text.find_last_not_of(" \t\r") - start + 1);
+}
+
+// The bytes of a whole file; false when it cannot be read.
+inline bool readFile(const char* path, std::string& bytes) {
+    std::ifstream file(path, std::ios::binary);
+    if (!file) return false;
+    bytes.assign(std::istreambuf_iterator<char>(file), std::istreambuf_iterator<char>());
+    return !file.bad();
 }
 
 // Initialize and Dispose of an object type.

@@ -8,7 +8,6 @@
 #include <algorithm>
 #include <cmath>
 #include <fstream>
-#include <iterator>
 
 // --- Pixel formats ---
 
@@ -262,10 +261,9 @@ API id3DocumentImage_FromBuffer(void* handle, const unsigned char* data, int dat
 API id3DocumentImage_FromFile(void* handle, const char* path, int format) {
     CHECK_IMAGE(handle)
     if (!path) return ImgInvalidParameter;
-    std::ifstream file(path, std::ios::binary);
-    if (!file) return ImgInvalidParameter;
-    std::vector<unsigned char> data((std::istreambuf_iterator<char>(file)), std::istreambuf_iterator<char>());
-    return decodeImage(data.data(), data.size(), format, IMAGE(handle));
+    std::string data;
+    if (!readFile(path, data)) return ImgInvalidParameter;
+    return decodeImage(reinterpret_cast<const unsigned char*>(data.data()), data.size(), format, IMAGE(handle));
 }
 
 // Full-range BT.601.
@@ -476,13 +474,9 @@ API id3DocumentImage_Crop(void* handle, int left, int top, int width, int height
 static int extractRoi(void* handle, const Rect* bounds, const float* fill, void* roi) {
     CHECK_PAIR(handle, roi)
     if (!bounds) return ImgInvalidParameter;
-    const Point corners[4] = {bounds->bottomLeft, bounds->bottomRight, bounds->topLeft, bounds->topRight};
-    int left = corners[0].x, right = left, top = corners[0].y, bottom = top;
-    for (const Point& p : corners) {
-        left = std::min(left, p.x), right = std::max(right, p.x);
-        top = std::min(top, p.y), bottom = std::max(bottom, p.y);
-    }
-    IMAGE(roi) = extractBox(IMAGE(handle), left, top, right - left + 1, bottom - top + 1, fill);
+    int box[4];
+    boundingBox(*bounds, box);
+    IMAGE(roi) = extractBox(IMAGE(handle), box[0], box[1], box[2] - box[0] + 1, box[3] - box[1] + 1, fill);
     return Ok;
 }
 

@@ -17,8 +17,6 @@
 //   Coordinates are fractions (0..1) of the aligned document's width and height.
 #include "engine.h"
 
-#include <fstream>
-#include <iterator>
 #include <map>
 #include <mutex>
 #include <sstream>
@@ -26,7 +24,7 @@
 enum DocumentModel { DocumentDetector2A = 1001, DocumentDetector2B = 1002, MrzReader2A = 1102, OcrLatin2A = 1202 };
 enum ProcessingUnit { Cpu = 0 };
 
-static std::map<std::pair<int, int>, std::vector<char>> models;
+static std::map<std::pair<int, int>, std::string> models;
 static std::map<std::string, DocumentTemplate> templates;
 
 static std::mutex& engineMutex() {
@@ -49,7 +47,7 @@ bool findTemplate(const char* name, DocumentTemplate& found) {
 
 // --- Models ---
 
-static int loadModel(std::vector<char> bytes, int model, int processingUnit) {
+static int loadModel(std::string bytes, int model, int processingUnit) {
     if (processingUnit != Cpu) return DocProcessingUnitUnavailable;
     if (model != DocumentDetector2A && model != DocumentDetector2B && model != MrzReader2A && model != OcrLatin2A)
         return DocInvalidParameter;
@@ -60,16 +58,14 @@ static int loadModel(std::vector<char> bytes, int model, int processingUnit) {
 
 API id3DocumentLibrary_LoadModel(const char* path, int model, int processingUnit) {
     if (!path) return DocInvalidParameter;
-    std::ifstream file(path, std::ios::binary);
-    if (!file) return DocInvalidModelPath;
-    std::vector<char> bytes((std::istreambuf_iterator<char>(file)), std::istreambuf_iterator<char>());
-    if (file.bad()) return DocInvalidModelPath;
+    std::string bytes;
+    if (!readFile(path, bytes)) return DocInvalidModelPath;
     return loadModel(std::move(bytes), model, processingUnit);
 }
 
 API id3DocumentLibrary_LoadModelBuffer(const char* buffer, int size, int model, int processingUnit) {
     if (!buffer || size <= 0) return DocInvalidParameter;
-    return loadModel(std::vector<char>(buffer, buffer + size), model, processingUnit);
+    return loadModel(std::string(buffer, size), model, processingUnit);
 }
 
 API id3DocumentLibrary_UnloadModel(int model, int processingUnit) {
@@ -98,12 +94,6 @@ static bool parseZone(std::istringstream& in, Zone& zone) {
     auto fraction = [](float f) { return f >= 0 && f <= 1; };
     return fraction(zone.left) && fraction(zone.top) && fraction(zone.right) && fraction(zone.bottom) &&
            zone.left < zone.right && zone.top < zone.bottom;
-}
-
-static std::string trim(const std::string& text) {
-    const size_t start = text.find_first_not_of(" \t\r");
-    if (start == std::string::npos) return "";
-    return text.substr(start, text.find_last_not_of(" \t\r") - start + 1);
 }
 
 static bool parseLine(const std::string& key, const std::string& value, DocumentTemplate& result) {
@@ -157,9 +147,9 @@ static int loadTemplate(const std::string& text) {
 
 API id3DocumentLibrary_LoadDocumentTemplate(const char* path) {
     if (!path) return DocInvalidParameter;
-    std::ifstream file(path, std::ios::binary);
-    if (!file) return DocInvalidTemplatePath;
-    return loadTemplate(std::string((std::istreambuf_iterator<char>(file)), std::istreambuf_iterator<char>()));
+    std::string text;
+    if (!readFile(path, text)) return DocInvalidTemplatePath;
+    return loadTemplate(text);
 }
 
 API id3DocumentLibrary_LoadDocumentTemplateBuffer(const char* buffer, int size) {

@@ -178,8 +178,7 @@ static int readField(const Image& image, const Zone& zone, TextField& field) {
     std::string value;
     for (const OcrLine& line : lines)
         for (char c : line.text) value += (c == '\n' || c == '\r') ? ' ' : c;
-    const size_t start = value.find_first_not_of(' ');
-    value = start == std::string::npos ? "" : value.substr(start, value.find_last_not_of(' ') - start + 1);
+    value = trim(value);
     field.name = zone.name;
     field.value = value;
     field.bounds = boxRect(box[0], box[1], box[2], box[3]);
