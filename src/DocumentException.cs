@@ -34,6 +34,14 @@ namespace galnerix
 
 			[DllImport("id3Document.dll", EntryPoint = "id3Document_GetDocumentErrorMessage", CallingConvention = CallingConvention.Cdecl)]
 			internal static extern System.IntPtr id3Document_GetDocumentErrorMessage(int value);
+
+			/// <summary>
+			/// Runs once before the type is first used, ahead of any native call it makes.
+			/// </summary>
+			static DocumentException()
+			{
+				DocumentAssembly.Initialize(null) ;
+			}
             
 			/// <summary>
 			/// Initializes a new instance of the DocumentException class default constructor.

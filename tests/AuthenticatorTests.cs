@@ -7,7 +7,7 @@ public class AuthenticatorTests
 {
     public AuthenticatorTests() =>
         DocumentLibrary.LoadDocumentTemplateBuffer(System.Text.Encoding.UTF8.GetBytes(
-            "name=HologramCard\nhologram=Shiny 0 0 0.5 1\nhologram=Ink 0.5 0 1 1\n"));
+            "name=HologramCard\nhologram=Shiny 0 0 0.5 1\nhologram=Ink 0.5 0 1 1\nhologram=Edge 0.5 0.98 1 1\n"));
 
     // A 40x20 grey frame: the left half's pattern moves with `frame`, the right half's stays.
     static DocumentImage Frame(int frame, int width = 40)
@@ -41,6 +41,9 @@ public class AuthenticatorTests
         Assert.Equal(1f, ink.CorrelationScore, 4);
         Assert.Equal((new Point(0, 0), new Point(19, 19)), (shiny.Bounds.TopLeft, shiny.Bounds.BottomRight));
         Assert.Equal((new Point(20, 0), new Point(39, 19)), (ink.Bounds.TopLeft, ink.Bounds.BottomRight));
+        // A zone starting within half a pixel of the bottom keeps to the frame's last row.
+        using var edge = results[2];
+        Assert.Equal((new Point(20, 19), new Point(39, 19), 0f), (edge.Bounds.TopLeft, edge.Bounds.BottomRight, edge.VariationScore));
     }
 
     [Fact]

@@ -179,4 +179,15 @@ public class CollectionTests
         Assert.Equal("no engine code", exception.Message);
         Assert.Equal("Unloaded model.", new DocumentException((int)DocumentError.UnloadedModel).Message);
     }
+
+    [Fact]
+    public void ExceptionFindsTheEngineBeforeAnyOtherClassIsUsed()
+    {
+        // A fresh copy of the library, in which no other class has run yet.
+        var context = new System.Runtime.Loader.AssemblyLoadContext("fresh", true);
+        var library = context.LoadFromAssemblyPath(typeof(DocumentException).Assembly.Location);
+        var exception = (Exception)Activator.CreateInstance(library.GetType(typeof(DocumentException).FullName), (int)DocumentError.UnloadedModel);
+        Assert.Equal("Unloaded model.", exception.Message);
+        context.Unload();
+    }
 }

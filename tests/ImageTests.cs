@@ -30,6 +30,7 @@ public class ImageTests
     {
         using var image = Sample();
         image.Resize(60, 40);
+        Assert.True(image.ToBuffer(ImageFormat.Png, 0).Length > image.ToBuffer(ImageFormat.Png, 9).Length);
         var folder = Directory.CreateTempSubdirectory().FullName;
         image.ToFile(Path.Combine(folder, "a.png"), 0);
         image.ToFile(Path.Combine(folder, "a.jpg"), 95);

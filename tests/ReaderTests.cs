@@ -43,6 +43,21 @@ public class ReaderTests
     }
 
     [Fact]
+    public void ReadsTheMrzOfATurnedCard()
+    {
+        // An ID card turned clockwise by 3 degrees: read level, bounded in the photo's own pixels.
+        using var image = DocumentImage.FromFile(Path.Combine(Data, "turned-id.png"), PixelFormat.Rgb24Bits);
+        using var reader = new MrzReader();
+        using var result = reader.ReadMrz(image);
+        Assert.Equal(MrzType.Td1, result.MrzType);
+        Assert.Equal("I<UTOD231458907<<<<<<<<<<<<<<<\n7408122F1204159UTO<<<<<<<<<<<6\nERIKSSON<<ANNA<MARIA<<<<<<<<<<", result.Mrz);
+        Assert.True(MrzHelper.Check(result.Mrz, result.MrzType));
+        using var bounds = result.Bounds;
+        Assert.InRange(bounds[1].Y - bounds[0].Y, 15, 30);
+        Assert.InRange(bounds[0].X - bounds[3].X, 2, 10);
+    }
+
+    [Fact]
     public void ReadsTheFieldsOfTheAlignedCard()
     {
         using var card = AlignedCard();

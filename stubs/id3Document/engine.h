@@ -125,12 +125,6 @@ inline int putString(const std::string& text, char* buffer, int* size, int inval
     return putBytes(text.data(), (int)text.size(), buffer, size, invalidParameter);
 }
 
-// The four corners of a box, as a region's point list: top-left, top-right, bottom-right,
-// bottom-left.
-inline std::vector<Point> boxPoints(int left, int top, int right, int bottom) {
-    return {{left, top}, {right, top}, {right, bottom}, {left, bottom}};
-}
-
 inline Rect boxRect(int left, int top, int right, int bottom) {
     return {{left, bottom}, {right, bottom}, {left, top}, {right, top}};
 }
@@ -221,7 +215,8 @@ struct DocumentTemplate {
 
 // A template zone in the pixels of an image: left, top, right, bottom (inclusive).
 inline void zonePixels(const Zone& zone, int width, int height, int box[4]) {
-    box[0] = (int)std::lround(zone.left * width), box[1] = (int)std::lround(zone.top * height);
+    box[0] = std::max(0, std::min((int)std::lround(zone.left * width), width - 1));
+    box[1] = std::max(0, std::min((int)std::lround(zone.top * height), height - 1));
     box[2] = std::max(box[0], (int)std::lround(zone.right * width) - 1);
     box[3] = std::max(box[1], (int)std::lround(zone.bottom * height) - 1);
 }
@@ -242,6 +237,8 @@ void sampleBilinear(const Image& image, float x, float y, float* channels);
 void storeChannels(Image& image, int x, int y, const float* channels);
 // A box of an image; what falls outside the image is black.
 Image cropImage(const Image& image, int left, int top, int width, int height);
+// Leptonica's copy of an image (8 bits grey or 32 bits colour), for the caller to destroy.
+struct Pix* toPix(const Image& image);
 
 // --- MRZ layouts, shared by the helper and the reader ---
 

@@ -370,7 +370,7 @@ API id3DocumentImage_FromYuvPlanes(void* handle, const unsigned char* yPlane, in
 
 enum ImageFormat { Bmp = 0, Jpeg = 2, Png = 13, Tiff = 18, Jpeg2000 = 30, Webp = 31, Raw = 34 };
 
-static PIX* toPix(const Image& image) {
+PIX* toPix(const Image& image) {
     const bool grey = channelCount(image.format) == 1;
     const Image source = convertImage(image, grey ? FmtGray8 : FmtRgb);
     PIX* pix = pixCreate(image.width, image.height, grey ? 8 : 32);
@@ -399,7 +399,10 @@ static int encodeImage(const Image& image, int format, float compressionLevel, s
     switch (format) {
     case Bmp: failed = pixWriteMem(&data, &size, pix, IFF_BMP); break;
     case Jpeg: failed = pixWriteMemJpeg(&data, &size, pix, quality, 0); break;
-    case Png: failed = pixWriteMem(&data, &size, pix, IFF_PNG); break;
+    case Png:
+        pixSetZlibCompression(pix, (int)std::lround(std::clamp(compressionLevel, 0.0f, 9.0f)));
+        failed = pixWriteMem(&data, &size, pix, IFF_PNG);
+        break;
     case Tiff: failed = pixWriteMem(&data, &size, pix, IFF_TIFF_ZIP); break;
     case Jpeg2000: failed = pixWriteMemJp2k(&data, &size, pix, quality, 5, 0, 0); break;
     case Webp: failed = pixWriteMemWebP(&data, &size, pix, quality, 0); break;
