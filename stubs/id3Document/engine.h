@@ -237,6 +237,20 @@ void sampleBilinear(const Image& image, float x, float y, float* channels);
 void storeChannels(Image& image, int x, int y, const float* channels);
 // A box of an image; what falls outside the image is black.
 Image cropImage(const Image& image, int left, int top, int width, int height);
+// An image turned clockwise by an angle about its centre onto a width x height canvas centred on it:
+// where a pixel of the canvas comes from in the image.
+struct Turn {
+    int width, height;
+    double imageX, imageY, canvasX, canvasY, cosine, sine;
+    Turn(const Image& image, double degrees, int width, int height)
+        : width(width), height(height), imageX((image.width - 1) / 2.0), imageY((image.height - 1) / 2.0),
+          canvasX((width - 1) / 2.0), canvasY((height - 1) / 2.0), cosine(std::cos(degrees * M_PI / 180)),
+          sine(std::sin(degrees * M_PI / 180)) {}
+    double sourceX(double x, double y) const { return imageX + (x - canvasX) * cosine + (y - canvasY) * sine; }
+    double sourceY(double x, double y) const { return imageY - (x - canvasX) * sine + (y - canvasY) * cosine; }
+};
+// The image turned, sampled bilinearly; what comes from outside the image is black.
+Image turnImage(const Image& image, const Turn& turn);
 // Leptonica's copy of an image (8 bits grey or 32 bits colour), for the caller to destroy.
 struct Pix* toPix(const Image& image);
 

@@ -590,6 +590,17 @@ API id3DocumentImage_DownscaleTo(void* handle, void* destination, int maxSize, f
     return downscaleImage(IMAGE(handle), maxSize, IMAGE(destination), scaleRatio);
 }
 
+Image turnImage(const Image& image, const Turn& turn) {
+    Image result = blankImage(turn.width, turn.height, image.format);
+    float channels[4];
+    for (int y = 0; y < turn.height; ++y)
+        for (int x = 0; x < turn.width; ++x) {
+            sampleBilinear(image, (float)turn.sourceX(x, y), (float)turn.sourceY(x, y), channels);
+            storeChannels(result, x, y, channels);
+        }
+    return result;
+}
+
 // Clockwise by `angle` degrees on a canvas that holds the whole result.
 static Image rotateImage(const Image& image, int angle) {
     const int w = image.width, h = image.height;
@@ -603,16 +614,7 @@ static Image rotateImage(const Image& image, int angle) {
     const double radians = angle * M_PI / 180, c = std::cos(radians), s = std::sin(radians);
     const int width = (int)std::lround(std::fabs(w * c) + std::fabs(h * s));
     const int height = (int)std::lround(std::fabs(w * s) + std::fabs(h * c));
-    Image result = blankImage(width, height, image.format);
-    float channels[4];
-    for (int y = 0; y < height; ++y)
-        for (int x = 0; x < width; ++x) {
-            const double dx = x - (width - 1) / 2.0, dy = y - (height - 1) / 2.0;
-            sampleBilinear(image, (float)(c * dx + s * dy + (w - 1) / 2.0), (float)(-s * dx + c * dy + (h - 1) / 2.0),
-                           channels);
-            storeChannels(result, x, y, channels);
-        }
-    return result;
+    return turnImage(image, Turn(image, angle, width, height));
 }
 
 API id3DocumentImage_Rotate(void* handle, int angle) {

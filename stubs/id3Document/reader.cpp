@@ -120,38 +120,6 @@ static float findSkew(const Image& grey) {
     return angle;
 }
 
-// An image turned clockwise by an angle about its centre: where each of its pixels comes from in the
-// image itself.
-struct Turn {
-    float centreX, centreY, cosine, sine;
-    Turn(const Image& image, float degrees)
-        : centreX((image.width - 1) / 2.0f), centreY((image.height - 1) / 2.0f),
-          cosine(std::cos(degrees * (float)M_PI / 180)), sine(std::sin(degrees * (float)M_PI / 180)) {}
-    void source(float x, float y, float& sourceX, float& sourceY) const {
-        sourceX = centreX + (x - centreX) * cosine + (y - centreY) * sine;
-        sourceY = centreY - (x - centreX) * sine + (y - centreY) * cosine;
-    }
-    Point sourcePoint(int x, int y) const {
-        float sourceX, sourceY;
-        source(x, y, sourceX, sourceY);
-        return {(int)std::lround(sourceX), (int)std::lround(sourceY)};
-    }
-};
-
-// The grey image turned; what comes from outside the image is white.
-static Image turnGrey(const Image& grey, const Turn& turn) {
-    Image turned = grey;
-    for (int y = 0; y < grey.height; ++y)
-        for (int x = 0; x < grey.width; ++x) {
-            float sourceX, sourceY, value = 255;
-            turn.source(x, y, sourceX, sourceY);
-            if (sourceX >= -0.5f && sourceY >= -0.5f && sourceX <= grey.width - 0.5f && sourceY <= grey.height - 0.5f)
-                sampleBilinear(grey, sourceX, sourceY, &value);
-            storeChannels(turned, x, y, &value);
-        }
-    return turned;
-}
-
 API id3DocumentMrzReader_ReadMrz(void* handle, void* image, void* result) {
     if (!handle || !result) return DocInvalidHandle;
     if (!image) return ImgInvalidHandle;
@@ -159,10 +127,10 @@ API id3DocumentMrzReader_ReadMrz(void* handle, void* image, void* result) {
     if (!isModelLoaded(reader.model, reader.processingUnit)) return DocUnloadedModel;
     // Read with the lines level; the bounds are turned back into the image's pixels.
     const Image grey = convertImage(*static_cast<Image*>(image), FmtGray8);
-    const Turn turn(grey, findSkew(grey));
+    const Turn turn(grey, findSkew(grey), grey.width, grey.height);
     std::vector<OcrLine> lines;
     float meanConfidence;
-    if (!recognise(turnGrey(grey, turn), mrzAlphabet, reader.binarizationMethod, tesseract::PSM_AUTO, lines, meanConfidence))
+    if (!recognise(turnImage(grey, turn), mrzAlphabet, reader.binarizationMethod, tesseract::PSM_AUTO, lines, meanConfidence))
         return DocBackendError;
 
     // Lines that look like MRZ lines: only MRZ characters, 30, 36 or 44 of them.
@@ -198,8 +166,10 @@ API id3DocumentMrzReader_ReadMrz(void* handle, void* image, void* result) {
             confidence += line.confidence / count;
         }
         found.mrzType = type;
-        found.bounds = {turn.sourcePoint(left, top), turn.sourcePoint(right, top), turn.sourcePoint(right, bottom),
-                        turn.sourcePoint(left, bottom)};
+        auto source = [&](int x, int y) {
+            return Point{(int)std::lround(turn.sourceX(x, y)), (int)std::lround(turn.sourceY(x, y))};
+        };
+        found.bounds = {source(left, top), source(right, top), source(right, bottom), source(left, bottom)};
         found.confidence = confidence;
         break;
     }
