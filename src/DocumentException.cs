@@ -18,7 +18,7 @@ namespace galnerix
 			public Int32 ErrorCode { get; }
 
 			/// <summary>
-			/// Gets the native message.
+			/// Gets the native message, or the given message when there is no native code.
 			/// </summary>
 			public override string Message
 			{ 

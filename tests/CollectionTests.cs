@@ -177,6 +177,7 @@ public class CollectionTests
         var exception = new DocumentException("no engine code");
         Assert.Equal(0, exception.ErrorCode);
         Assert.Equal("no engine code", exception.Message);
+        Assert.Equal("wrapped", new DocumentException("wrapped", new InvalidOperationException()).Message);
         Assert.Equal("Unloaded model.", new DocumentException((int)DocumentError.UnloadedModel).Message);
     }
 
