@@ -55,9 +55,7 @@ namespace galnerix.Document {
 			}
 			// Only the reported number of bytes is decoded, so padding past that length never
 			// reaches the string.
-			byte[] __libraryVersionBis = new byte[__libraryVersionSize];
-			Array.Copy(__libraryVersion, 0, __libraryVersionBis, 0, __libraryVersionSize);
-			return System.Text.Encoding.UTF8.GetString(__libraryVersionBis, 0,__libraryVersionSize);
+			return System.Text.Encoding.UTF8.GetString(__libraryVersion, 0, __libraryVersionSize);
 		}
 
 		public static LibVersion GetVersionEx() {
